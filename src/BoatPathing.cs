@@ -1,0 +1,97 @@
+using UnityEngine;
+
+/// <summary>
+/// Steers a sailing boat toward the escape point and turns it aside when the danger sensor reports
+/// an obstacle.
+/// </summary>
+public class BoatPathing : MonoBehaviour
+{
+    Rigidbody rb;
+
+    Transform target;
+
+    BoatState bs;
+
+    [SerializeField]
+    DangerSensor sensor;
+
+    [SerializeField]
+    float force = 5, topspeed = 2;
+
+    void Start()
+    {
+        rb = GetComponent<Rigidbody>();
+        bs = GetComponent<BoatState>();
+
+        // Without an escape point in the scene the target stays unset and the boat never steers or
+        // accelerates.
+        var escapePoint = SingletonBehaviour<EscapePoint>.Instance;
+
+        if (escapePoint)
+            target = SingletonBehaviour<EscapePoint>.Instance.transform;
+    }
+
+    void FixedUpdate()
+    {
+        // Only sailing boats are driven, so sinking or finished boats stop steering.
+        if (bs.currentBoatState != BoatState.BoatStates.Sail || !target)
+            return;
+
+        // The extra -90 degree yaw is there because the boat model's forward is its local X axis,
+        // matching the force applied along X below.
+        var targetRot = Quaternion.LookRotation(target.position - transform.position) *
+            Quaternion.Euler(0, -90, 0);
+
+        var newRot = targetRot;
+
+        if (sensor.avoid != null)
+        {
+            var targetRight = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
+                Quaternion.Euler(0, 0, 0);
+
+            var targetUp = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
+                Quaternion.Euler(0, 180, 0);
+
+            var cosTargetRtToForwardDir = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
+                Quaternion.Euler(0, -90, 0);
+
+            // Clears the sensor each physics step, so an obstacle is only avoided while it stays
+            // inside the trigger.
+            sensor.reset();
+
+            var targetAngle = Quaternion.Angle(cosTargetRtToForwardDir, targetRot);
+            var rightAngle = Quaternion.Angle(cosTargetRtToForwardDir, targetRight);
+            var upAngle = Quaternion.Angle(cosTargetRtToForwardDir, targetUp);
+
+            
+            // Keeps heading for the target when it already points farther from the obstacle than
+            // either sidestep heading; otherwise it takes whichever sidestep is nearer the current
+            // heading.
+            if (targetAngle > rightAngle && targetAngle > upAngle)
+            {
+                newRot = targetRot;
+            }
+            else if (Quaternion.Angle(transform.rotation, targetRight) < Quaternion.Angle(transform.rotation, targetUp))
+            {
+                newRot = targetRight;
+            }
+            else
+            {
+                newRot = targetUp;
+            }
+        }
+
+        // Turns at most 1.5 degrees per physics step.
+        transform.rotation = Quaternion.RotateTowards(
+            transform.rotation,
+            newRot,
+            1.5f);
+
+
+        // Thrust is cut once the speed along local Z reaches topspeed.
+        if (transform.InverseTransformDirection(rb.velocity).z < topspeed)
+        {
+            rb.AddRelativeForce(new Vector3(force, 0, 0), ForceMode.Force);
+        }
+    }
+}
