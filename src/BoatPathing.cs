@@ -88,8 +88,8 @@ public class BoatPathing : MonoBehaviour
             1.5f);
 
 
-        // Thrust is cut once the speed along local Z reaches topspeed.
-        if (transform.InverseTransformDirection(rb.velocity).z < topspeed)
+        // Thrust is cut once the forward speed, along local X, reaches topspeed.
+        if (transform.InverseTransformDirection(rb.velocity).x < topspeed)
         {
             rb.AddRelativeForce(new Vector3(force, 0, 0), ForceMode.Force);
         }

@@ -58,10 +58,10 @@ public class WaterPlane : MonoBehaviour {
 			for (int row = 0; row < rowTris; ++row) {
 				int i = (col + row * colTris) * 6;
 
-				int topLeft = col + row * _rowCount;
-				int topRight = col + 1 + row * _rowCount;
-				int bottomLeft = col + (row + 1) * _rowCount;
-				int bottomRight = col + 1 + (row + 1) * _rowCount;
+				int topLeft = row + col * _rowCount;
+				int topRight = row + 1 + col * _rowCount;
+				int bottomLeft = row + (col + 1) * _rowCount;
+				int bottomRight = row + 1 + (col + 1) * _rowCount;
 
 				tris[i + 0] = topLeft;
 				tris[i + 1] = bottomLeft;
