@@ -94,12 +94,13 @@ namespace UnityEngine
             return null;
         }
 
+        // The later-made of the two hears first.
         static void Tell(Collider a, Collider b, string message, object toA, object toB)
         {
-            foreach (var behaviour in a.gameObject.components.OfType<MonoBehaviour>().ToList())
-                Send(behaviour, message, toA);
             foreach (var behaviour in b.gameObject.components.OfType<MonoBehaviour>().ToList())
                 Send(behaviour, message, toB);
+            foreach (var behaviour in a.gameObject.components.OfType<MonoBehaviour>().ToList())
+                Send(behaviour, message, toA);
         }
     }
 }
