@@ -93,8 +93,7 @@ namespace UnityEngine
         /// <summary>Clears all state, for tests: scene objects are destroyed, persistent ones dropped.</summary>
         public static void Reset()
         {
-            foreach (var g in s_live.Where(g => g.transform._parent == null && !g.keep).ToList())
-                Kill(g);
+            KillScenes();
             foreach (var g in s_live)
             {
                 g.dead = true;
@@ -205,12 +204,18 @@ namespace UnityEngine
             obj.dead = true;
         }
 
+        // Destroys every root but those kept across loads, with their children.
+        static void KillScenes()
+        {
+            foreach (var g in s_live.Where(g => g.transform._parent == null && !g.keep).ToList())
+                Kill(g);
+        }
+
         static void Load(string name, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
             {
-                foreach (var g in s_live.Where(g => g.transform._parent == null && !g.keep).ToList())
-                    Kill(g);
+                KillScenes();
                 s_loaded.Clear();
                 s_active = name;
             }
