@@ -59,13 +59,15 @@ public class BoatState : MonoBehaviour
             // Only a change from Sail scores or penalizes, so a boat cannot count twice.
             if (oldState == BoatStates.Sail && value == BoatStates.Sinking)
             {
-                _scoreManager.ScoreBoat(this);
+                if (_scoreManager != null)
+                    _scoreManager.ScoreBoat(this);
                 currentRedPart = Instantiate(redParticles);
                 currentRedPart.transform.position = transform.position;
             }
             else if (oldState == BoatStates.Sail && value == BoatStates.Completed)
             {
-                _scoreManager.PenalizeBoat(this);
+                if (_scoreManager != null)
+                    _scoreManager.PenalizeBoat(this);
                 // The listeners are still invoked below after Destroy, since destruction is
                 // deferred to the end of the frame.
                 Destroy(gameObject);

@@ -3,12 +3,12 @@ using UnityEngine;
 public class EscapePoint : SingletonBehaviour<EscapePoint>
 {
     /// <summary>
-    /// Any boat entering the trigger counts as escaped, which penalizes the player.
+    /// Any sailing boat entering the trigger counts as escaped, which penalizes the player.
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
         BoatState boat = other.GetComponent<BoatState>();
-        if (boat != null)
+        if (boat != null && boat.currentBoatState == BoatState.BoatStates.Sail)
         {
             boat.currentBoatState = BoatState.BoatStates.Completed;
         }

@@ -16,6 +16,8 @@ public class Smash : MonoBehaviour
     BoatState boatState;
     [SerializeField]
     private int _health = 2;
+    // The time of the physics step in which this ship was last touched while still sailing.
+    private float _sailingContactTime = -1;
     public SmashType GetSmashType()
     {
         return _smashType;
@@ -35,6 +37,8 @@ public class Smash : MonoBehaviour
         {
             case SmashType.Ship:
                 // A ship starts sinking on any Smash contact, including land and debris.
+                if (boatState.currentBoatState == BoatState.BoatStates.Sail)
+                    _sailingContactTime = Time.time;
                 boatState.currentBoatState = BoatState.BoatStates.Sinking;
                 break;
 
@@ -43,10 +47,11 @@ public class Smash : MonoBehaviour
                 break;
 
             case SmashType.Floatsam:
-                // Debris loses health only to a ship that is still sailing, so sinking wrecks do
-                // not wear it down.
+                // Debris loses health only to a ship that was still sailing when this step began,
+                // whichever of the two hears the contact first, so sinking wrecks do not wear it down.
                 if (otherSmash._smashType == SmashType.Ship &&
-                    otherSmash.GetComponent<BoatState>().currentBoatState == BoatState.BoatStates.Sail)
+                    (otherSmash.GetComponent<BoatState>().currentBoatState == BoatState.BoatStates.Sail ||
+                     otherSmash._sailingContactTime == Time.time))
                 {
                     _health -= 1;
                     if (_health <= 0)

@@ -145,6 +145,7 @@ public class TouchControls : MonoBehaviour
         if (Application.isEditor ||
             Application.platform == RuntimePlatform.WindowsPlayer ||
             Application.platform == RuntimePlatform.OSXPlayer ||
+            Application.platform == RuntimePlatform.LinuxPlayer ||
             Application.platform == RuntimePlatform.WebGLPlayer)
         {
             if (Input.GetMouseButtonDown(0))

@@ -125,6 +125,15 @@ public class GameTests : IDisposable
         Assert.Single(Named("Trident(Clone)"));
         Play("wait 3", $"tap {Right} 3");
         Assert.Equal(6, One<Transform>("Aura(Clone)").position.y, 2);
+        // A desktop player on Linux takes the mouse too.
+        Application.isEditor = false;
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        Play("wait 3");
+        Input.mouseHeld = true;
+        Host.Frame();
+        Input.mouseHeld = false;
+        Host.Frame();
+        Assert.Contains("Splashes: Splashes: 3", Play("wait 0.02"));
     }
 
     [Fact]
@@ -263,7 +272,10 @@ public class GameTests : IDisposable
         Play("wait 0.1");
         var toBoat = (boats[1].transform.position - debris.transform.position).normalized;
         Assert.True((body.velocity.normalized - toBoat).magnitude < 0.3f);
-        foreach (var boat in boats.Skip(1))
+        // A ship made after the debris hears the contact first; its hit counts all the same.
+        var late = UnityEngine.Object.Instantiate(boats[1]);
+        late.transform.position = new Vector3(-3, 0, -10);
+        foreach (var boat in new[] { late, boats[2] })
         {
             Assert.True(debris);
             debris.transform.position = boat.transform.position;

@@ -326,6 +326,7 @@ namespace UnityEngine
         WindowsEditor,
         WindowsPlayer,
         OSXPlayer,
+        LinuxPlayer,
         WebGLPlayer,
         Android,
     }
