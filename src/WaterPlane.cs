@@ -11,7 +11,7 @@ public class WaterPlane : MonoBehaviour {
 	private MeshFilter _meshFilter;
 	private WaterManager _waterManager;
 	private Vector3 _lastCameraPosition;
-	private Quaternion _lastCameraRotaiton;
+	private Quaternion _lastCameraRotation;
 	private Camera _lastCamera;
 	
 	/// <summary>
@@ -102,11 +102,11 @@ public class WaterPlane : MonoBehaviour {
 		bool raycast = false;
 		
 		if (_lastCamera != camera || _lastCameraPosition != camera.transform.position
-		    || _lastCameraRotaiton != camera.transform.rotation) {
+		    || _lastCameraRotation != camera.transform.rotation) {
 			raycast = true;
 			_lastCamera = camera;
 			_lastCameraPosition = camera.transform.position;
-			_lastCameraRotaiton = camera.transform.rotation;
+			_lastCameraRotation = camera.transform.rotation;
 		}
 
 		for (int row = 0; row < _rowCount; ++row) {
