@@ -10,7 +10,7 @@ public class BoatPathing : MonoBehaviour
 
     Transform target;
 
-    BoatState bs;
+    BoatState boatState;
 
     [SerializeField]
     DangerSensor sensor;
@@ -21,20 +21,20 @@ public class BoatPathing : MonoBehaviour
     void Start()
     {
         rb = GetComponent<Rigidbody>();
-        bs = GetComponent<BoatState>();
+        boatState = GetComponent<BoatState>();
 
         // Without an escape point in the scene the target stays unset and the boat never steers or
         // accelerates.
         var escapePoint = SingletonBehaviour<EscapePoint>.Instance;
 
         if (escapePoint)
-            target = SingletonBehaviour<EscapePoint>.Instance.transform;
+            target = escapePoint.transform;
     }
 
     void FixedUpdate()
     {
         // Only sailing boats are driven, so sinking or finished boats stop steering.
-        if (bs.currentBoatState != BoatState.BoatStates.Sail || !target)
+        if (boatState.currentBoatState != BoatState.BoatStates.Sail || !target)
             return;
 
         // The extra -90 degree yaw is there because the boat model's forward is its local X axis,
@@ -49,35 +49,35 @@ public class BoatPathing : MonoBehaviour
             var targetRight = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
                 Quaternion.Euler(0, 0, 0);
 
-            var targetUp = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
+            var targetLeft = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
                 Quaternion.Euler(0, 180, 0);
 
-            var cosTargetRtToForwardDir = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
+            var towardObstacle = Quaternion.LookRotation(sensor.avoid.transform.position - transform.position) *
                 Quaternion.Euler(0, -90, 0);
 
             // Clears the sensor each physics step, so an obstacle is only avoided while it stays
             // inside the trigger.
             sensor.reset();
 
-            var targetAngle = Quaternion.Angle(cosTargetRtToForwardDir, targetRot);
-            var rightAngle = Quaternion.Angle(cosTargetRtToForwardDir, targetRight);
-            var upAngle = Quaternion.Angle(cosTargetRtToForwardDir, targetUp);
+            var targetAngle = Quaternion.Angle(towardObstacle, targetRot);
+            var rightAngle = Quaternion.Angle(towardObstacle, targetRight);
+            var leftAngle = Quaternion.Angle(towardObstacle, targetLeft);
 
             
             // Keeps heading for the target when it already points farther from the obstacle than
             // either sidestep heading; otherwise it takes whichever sidestep is nearer the current
             // heading.
-            if (targetAngle > rightAngle && targetAngle > upAngle)
+            if (targetAngle > rightAngle && targetAngle > leftAngle)
             {
                 newRot = targetRot;
             }
-            else if (Quaternion.Angle(transform.rotation, targetRight) < Quaternion.Angle(transform.rotation, targetUp))
+            else if (Quaternion.Angle(transform.rotation, targetRight) < Quaternion.Angle(transform.rotation, targetLeft))
             {
                 newRot = targetRight;
             }
             else
             {
-                newRot = targetUp;
+                newRot = targetLeft;
             }
         }
 
