@@ -35,6 +35,6 @@ public class SpawnRandomFloatsamWhenBoatDestroyed : MonoBehaviour
 
         var flotsamToSpawn = _floatsam[Random.Range(0, _floatsam.Length)];
         // Spawned at this object's position and rotation.
-        var spawnedFloatsam = Instantiate(flotsamToSpawn, transform.position, transform.rotation);
+        Instantiate(flotsamToSpawn, transform.position, transform.rotation);
     }
 }
