@@ -40,7 +40,7 @@ public class BoatState : MonoBehaviour
     private GameObject _boatPoly;
     [SerializeField]
     private GameObject redParticles;
-    private GameObject currentRedPart;
+    private GameObject currentRedParticles;
     private BoatStates _currentBoatState;
 
     public BoatStates currentBoatState
@@ -61,8 +61,8 @@ public class BoatState : MonoBehaviour
             {
                 if (_scoreManager != null)
                     _scoreManager.ScoreBoat(this);
-                currentRedPart = Instantiate(redParticles);
-                currentRedPart.transform.position = transform.position;
+                currentRedParticles = Instantiate(redParticles);
+                currentRedParticles.transform.position = transform.position;
             }
             else if (oldState == BoatStates.Sail && value == BoatStates.Completed)
             {
@@ -108,14 +108,14 @@ public class BoatState : MonoBehaviour
         {
             _sinkTimer--;
             _boatPoly.transform.position = new Vector3(_boatPoly.transform.position.x, (_boatPoly.transform.position.y) - 0.06f, _boatPoly.transform.position.z);
-            currentRedPart.transform.position = transform.position;
+            currentRedParticles.transform.position = transform.position;
         }
 
         // This check can pass only after the sinking countdown has run out.
         if (_sinkTimer <= 0)
         {
             currentBoatState = BoatStates.Sank;
-            Destroy(currentRedPart, 1f);
+            Destroy(currentRedParticles, 1f);
             Destroy(gameObject);
         }
 

@@ -96,8 +96,8 @@ public class TouchControls : MonoBehaviour
             aura.transform.position = new Vector3(waterPoint.x, waterPoint.y + _baseWaveMagnitude*magnitude, waterPoint.z);
             Destroy(aura.gameObject, 3);
 
-            GameObject _tridSpawn = Instantiate(_trident);
-            _tridSpawn.transform.position = new Vector3(waterPoint.x, waterPoint.y, waterPoint.z);
+            GameObject trident = Instantiate(_trident);
+            trident.transform.position = waterPoint;
         }
     }
 
@@ -131,11 +131,11 @@ public class TouchControls : MonoBehaviour
     Vector3 CalculateWaterPoint(Vector3 touchPoint)
     {
         var ray = _camera.ScreenPointToRay(touchPoint);
-        float raycastOut;
+        float distance;
         // Casts onto the y = 0 plane.
-        _plane.Raycast(ray, out raycastOut);
+        _plane.Raycast(ray, out distance);
 
-        return ray.GetPoint(raycastOut);
+        return ray.GetPoint(distance);
     }
 
     // Update is called once per frame

@@ -38,8 +38,8 @@ public class WaterManager : SingletonBehaviour<WaterManager> {
 	/// <summary>
 	/// Magnitude falls linearly with age; magnitude 2 and decay rate 1 reach zero after 2 seconds.
 	/// </summary>
-	private float Height(WaveGenerator x) {
-		return x.magnitude - (Time.time - x.time) * decayRate;
+	private float Height(WaveGenerator wave) {
+		return wave.magnitude - (Time.time - wave.time) * decayRate;
 	}
 	
 	/// <summary>
